@@ -1,0 +1,4 @@
+const char *Greeting()
+{
+    return "Hello from a project group built with TCTasks";
+}
