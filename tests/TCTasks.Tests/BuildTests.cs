@@ -36,6 +36,7 @@ namespace TCTasks.Tests
             Assert.True(new TCBuild { BuildEngine = this, Project = project, Targets = "Build" }.Execute());
             Assert.Empty(Warnings);
             Assert.Equal("built\n", Run(Path.Combine(Folder, "App"), ""));
+            Assert.False(File.Exists(Path.Combine(Folder, "App.@@@")));
         }
 
         [Fact]
