@@ -313,29 +313,27 @@ namespace TCTasks
             Match match = ErrorRegex.Match(singleLine);
 			if (match.Success) {
 				// Zero stands for an unknown line or column when a group did not match.
-				int line = 0, endCol = 0;
+				int line = 0, column = 0;
 				if (match.Groups[5].Length > 0)
 					line = Convert.ToInt32(match.Groups[5].Value);
 				// Group 6 is the whole "(Col: n)" part; the number itself is in group 7.
 				if (match.Groups[6].Length > 0)
-					endCol = Convert.ToInt32(match.Groups[7].Value);
+					column = Convert.ToInt32(match.Groups[7].Value);
 				// Lines with the "| " prefix keep a "> " marker in the message so they remain
 				// distinguishable in the error list.
 				bool buildPrefix = match.Groups[1].Length > 0;
-				// The code from group 8 is passed in the file argument and the file path as
-				// subcategory, matching the LogError argument order below.
 				string type = match.Groups[2].Value,
-				    filename = match.Groups[8].Value,
-				    subcategory = match.Groups[3].Value,
+				    code = match.Groups[8].Value,
+				    file = match.Groups[3].Value,
 				    message = (buildPrefix ? "> " : "") + match.Groups[10].Value;
 				if (type == "Error" || type == "Fatal") {
-					this.Log.LogError("C++", filename, "", subcategory,
-                        line, endCol, 0, 0, message);
+					this.Log.LogError("C++", code, "", file,
+                        line, column, 0, 0, message);
 					// Returns so the line is not logged a second time as a plain message.
 					return;
 				} else if (type == "Warning") {
-					this.Log.LogWarning("C++", filename, "", subcategory,
-                        line, endCol, 0, 0, message);
+					this.Log.LogWarning("C++", code, "", file,
+                        line, column, 0, 0, message);
 					return;
 				}
             } else if (singleLine.StartsWith("Compiled ")) {
