@@ -14,8 +14,7 @@ namespace TCTasks
         public TCLink()
         {
             // Loads the linker's option metadata once if no earlier task has loaded it.
-            var tool = MetadataManager.GetMetadata(ToolName);
-            if (tool == null)
+            if (MetadataManager.GetMetadata(ToolName) == null)
                 MetadataManager.LoadFromResource(typeof(ILINK32));
         }
 
